@@ -28,6 +28,24 @@ public partial class PlayerGoal : MonoBehaviour
         }
         RefreshUI();
     }
+    private void OnTriggerEnter2D(Collider2D collision)
+    {
+        // A blocked goal takes nothing until a lost object leaves it; players entering change nothing.
+        if (!isGoalBlocked && collision.gameObject.tag == "LostObject")
+        {
+            objectReceived = collision.GetComponent<LostObject>();
+            for (int i = 0; i < currentObjective.Length; i++)
+            {
+                if (currentObjective[i] != null && !objectReceived.readyForDestroy && objectReceived.CheckObject(currentObjective[i]))
+                {
+                    objectReceived.readyForDestroy = true;
+                    ObjectiveCompleted(i);
+                    return;
+                }
+            }
+            WrongObject();
+        }
+    }
     private void OnTriggerExit2D(Collider2D collision)
     {
         // A goal blocked by a wrong delivery reopens only when a lost object leaves its trigger.
@@ -49,5 +67,13 @@ public partial class PlayerGoal : MonoBehaviour
     {
         Debug.Log("This is not what we are looking for");
         isGoalBlocked = true;
+    }
+
+    private void RefreshUI()
+    {
+        for (int i = 0; i < uiObjects.Length; i++)
+        {
+            uiObjects[i].sprite = currentObjective[i] != null ? currentObjective[i].sprite : null;
+        }
     }
 }
