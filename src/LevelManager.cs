@@ -94,7 +94,7 @@ public class LevelManager : MonoBehaviour
             playersPoints[index]++;
             playerScores[index].text = string.Format("{0:00}", playersPoints[index]);
             // The leader changes only when strictly overtaken, so a tie keeps the earlier leader.
-            winnerIndex = playersPoints[winnerIndex] > playersPoints[index] ? winnerIndex : index;           
+            winnerIndex = playersPoints[winnerIndex] >= playersPoints[index] ? winnerIndex : index;           
         }
 
     }

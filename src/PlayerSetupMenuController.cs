@@ -12,9 +12,8 @@ public class PlayerSetupMenuController : MonoBehaviour
 
     private void Update()
     {
-        // Input is enabled only in a frame whose own duration exceeds ignoreInputTime, not after
-        // that much time has passed.
-        if (!inputEnabled && Time.deltaTime > ignoreInputTime)
+        // Input is enabled once ignoreInputTime has passed since the menu appeared.
+        if (!inputEnabled && Time.time > ignoreInputTime)
         {
             inputEnabled = true;
         }
@@ -22,13 +21,13 @@ public class PlayerSetupMenuController : MonoBehaviour
     public void SetPlayerIndex(int index)
     {
         playerIndex = index;
-        ignoreInputTime += Time.deltaTime;
+        ignoreInputTime += Time.time;
     }
 
     public void ReadyPlayer()
     {
-        // Ready goes through only while inputEnabled is still false.
-        if (!inputEnabled)
+        // Ready goes through only once inputEnabled is true.
+        if (inputEnabled)
         {
             PlayerConfigurationManager.PCInstance.PlayerReady(playerIndex);
             menuPanel.SetActive(false);
