@@ -155,7 +155,7 @@ public class GameTests
         TextMeshProUGUI timer = GameObject.Find("Timer").GetComponent<TextMeshProUGUI>();
         Deliver(0, goals[0]);
         Deliver(1, goals[1]);
-        Run("wait 40");
+        Run("take 0 0", "take 1 0", "wait 40");
         Assert.Equal("16", timer.text);
         Assert.NotEqual(Color.red, timer.color);
         Run("wait 1");
