@@ -146,7 +146,7 @@ public class PlayerController : MonoBehaviour
                     {
                         // Force direction is the hands' facing, so the victim is shoved away from
                         // where the pusher looks.
-                        Vector2 forceDir = (Vector2)hands.transform.localPosition.normalized;
+                        Vector2 forceDir = hands.transform.localPosition.normalized;
                         player.GetComponent<PlayerController>().OnStunPlayer(forceDir * pushForce);
                     }
                 }
