@@ -16,7 +16,7 @@ public class LevelManager : MonoBehaviour
     [SerializeField]
     private GameObject[] playersHUD;
     [SerializeField]
-    private TMPro.TextMeshProUGUI[] playerScores;
+    private TextMeshProUGUI[] playerScores;
     [SerializeField]
     private TextMeshProUGUI timerUI;
     [SerializeField]
