@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 [RequireComponent(typeof(Collider2D))]
-public partial class PlayerGoal : MonoBehaviour
+public class PlayerGoal : MonoBehaviour
 {
     /// <summary>
     /// Each player always has three objective slots, and a slot may be null once the level has no
